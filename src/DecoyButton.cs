@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class DecoyButton : RechargeableButton 
+{
+    protected override void Start()
+    {
+        if(Dependencies.Get<Persistent>().LevelCompleteCount < Dependencies.Get<LevelMap>().DecoyUnlockAtLevel)
+        {
+            gameObject.SetActive(false);
+            return;
+        }
+
+        base.Start();
+
+        GetComponent<Button>().onClick.AddListener(() => 
+        {
+            player.DropDecoy();
+        });
+    }
+
+    void Update()
+    {
+        float v = 1 - (player.TimeLeftUntilDecoyRecharged / player.DecoyRechargeTime);
+        Charge = v;
+    }
+}

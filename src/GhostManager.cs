@@ -1,0 +1,30 @@
+using UnityEngine;
+
+
+public class GhostManager : MonoBehaviour
+{
+    public GameObject GhostPrefab;
+    
+    void Start()
+    {
+        if (!Dependencies.Get<Persistent>().SavedData.Settings.EnableGhosts)
+        {
+            enabled = false;
+            return;
+        }
+
+        var paths = GhostStorage.GetPaths(Dependencies.Get<LevelMap>().CurrentLevel);
+        foreach (var path in paths)
+        {
+            if (path.pathData.Count < PathEntry.StepSize)
+                continue;
+
+            var ghostObject = Instantiate(GhostPrefab);
+            ghostObject.name = "Ghost " + path.creationDate;
+
+            var ghost = ghostObject.GetComponent<Ghost>();
+            
+            ghost.Path = path;
+        }
+    }
+}

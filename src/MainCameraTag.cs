@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MainCameraTag : MonoBehaviour
+{
+    public static Camera MainCamera { get; private set; }
+
+    void Awake()
+    {
+        MainCamera = GetComponent<Camera>();
+    }
+}
