@@ -200,7 +200,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
 
     public void OnMevent(Mevent mevent)
     {
-        if (mevent.Type == Mevent.MeventType.PickupCollected)
+        if (mevent.Type == Mevent.MeventType.AllPickupsCollected)
         {
             ShowQuickMessage(Localization.Get("all_pickups_collected"));
         }

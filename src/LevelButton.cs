@@ -19,7 +19,7 @@ public class LevelButton : MonoBehaviour {
 
     public bool Unlocked {
         get {
-            return true;
+            return isUnlocked;
         }
         private set {
             isUnlocked = value;

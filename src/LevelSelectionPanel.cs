@@ -200,7 +200,7 @@ public class LevelSelectionPanel: MonoBehaviour
 
 	void ZoomIntoCrater(LevelButton btn)
 	{
-		Dependencies.Get<AudioPlayer>().Play(AudioPlayer.ID.Button, volumeScale: -1.0f);
+		Dependencies.Get<AudioPlayer>().Play(AudioPlayer.ID.Button, volume: -1.0f);
 
 		StartCoroutine(ChangeState(true));
 		

@@ -34,7 +34,7 @@ public class Persistent : MonoBehaviour, IMeventListener<Mevent>
     {
         get
         {
-            return 20;
+            return SavedData.LevelResults.Count;
         }
     }
 

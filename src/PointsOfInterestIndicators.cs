@@ -115,7 +115,7 @@ public partial class PointsOfInterestIndicators : MonoBehaviour, IMeventListener
 
     public void OnMevent(Mevent mevent)
     {
-        if(mevent.Type == MeventType.PickupZoneActive)
+        if(mevent.Type == Mevent.MeventType.AllPickupsCollected)
         {
             GameObject obj = Instantiate(IndicatorZonePrefab);
             obj.transform.SetParent(transform, false);

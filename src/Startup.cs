@@ -14,6 +14,7 @@ public class Startup : MonoBehaviour {
 
 	private void Awake()
 	{
+		DontDestroyOnLoad(gameObject);
 		DOTween.Init();
 		DOTween.defaultTimeScaleIndependent = true;
 		Math3d.Init();

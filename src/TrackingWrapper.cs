@@ -35,7 +35,7 @@ public class TrackingWrapper : MonoBehaviour
         });
     }
 
-	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value = 0)
 	{
 		Google.LogEvent(eventCategory, eventAction, eventLabel, value);
 

@@ -1,0 +1,9 @@
+/*
+ * The screens logged to analytics.
+ */
+public enum ScreenId
+{
+    AppStart,
+    Menu,
+    Level
+}
