@@ -67,7 +67,8 @@ static partial class LevelScene
         var miniCam = Kit.Add<Camera>(mini);
         miniCam.orthographic = true;
         miniCam.orthographicSize = 150;
-        Kit.Add<MiniMapRenderer>(mini);
+        miniCam.targetTexture = new RenderTexture(256, 256, 0);
+        Kit.Add<MiniMapRenderer>(mini).ReplaceShader = Shader.Find("Hidden/MiniMapReplace");
 
         var ghost = Kit.Prefab("Ghost");
         Kit.Add<Ghost>(ghost);
@@ -138,7 +139,6 @@ static partial class LevelScene
             var rot = Kit.Add<PhysicsRotator>(ob);
             rot.AutoRotation = true;
             rot.RotationSpeed = 0.02f;
-            em.ObstaclePrefabs.Add(ob);
         }
     }
 

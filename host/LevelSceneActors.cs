@@ -28,7 +28,7 @@ static partial class LevelScene
         var t = car.transform;
         Kit.Add<Rigidbody>(car).mass = mass;
         Kit.Add<BoxCollider>(car).size = new Vector3(2, 0.8f, 4);
-        Kit.Obj("Body", t);
+        Kit.Obj("Player", t); // the car body; lets the host's `where Player` find the car
 
         var colliders = new WheelCollider[4];
         var meshes = new Transform[4];
@@ -51,6 +51,8 @@ static partial class LevelScene
         player.DeathFxPrefab = fx;
         player.DecoyPrefab = decoy;
         player.BaseTopSpeed = topSpeed;
+        player.BoostRechargeTime = 5;
+        player.DecoyRechargeTime = 6;
 
         var cc = Kit.Add<CarController>(car);
         Set(cc, "CarDriveType", CarDriveType.FourWheelDrive);
@@ -92,7 +94,7 @@ static partial class LevelScene
         var shadow = At("ShadowCamera", t, new Vector3(0, 10, 0));
         shadow.localEulerAngles = new Vector3(90, 0, 0);
         Kit.Add<Camera>(shadow.gameObject);
-        Kit.Add<ShadowRenderer>(shadow.gameObject);
+        Kit.Add<ShadowRenderer>(shadow.gameObject).ReplaceShader = Shader.Find("Hidden/ShadowReplace");
         return car;
     }
 
@@ -182,7 +184,6 @@ static partial class LevelScene
         var h = Kit.Add<Hurter>(go);
         h.HurtSfxIDs = new[] { AudioPlayer.ID.Hurt1, AudioPlayer.ID.Hurt2, AudioPlayer.ID.Hurt3 };
         h.InitDamage = 30;
-        h.PushForceStrength = 5;
         return h;
     }
 
@@ -218,6 +219,8 @@ static partial class LevelScene
         Kit.Add<Rigidbody>(go).isKinematic = true;
         var worm = Kit.Add<UndergroundWorm>(go);
         worm.ObstacleMask = 1 << ObstacleLayer;
+        worm.LocationAngleOffset = new Vector2(20, 60);
+        worm.AttackDist = 12;
         worm.WormRoot = Kit.Obj("WormRoot", go.transform);
         Kit.Add<Rigidbody>(worm.WormRoot).isKinematic = true;
         Kit.Add<SphereCollider>(worm.WormRoot).radius = 2;

@@ -87,6 +87,7 @@ static class Program
                         End(i);
                     }
                 }
+                fingers.RemoveAll(f => f.phase == TouchPhase.Canceled);
                 SendTouches();
                 break;
             case "release":
@@ -94,6 +95,7 @@ static class Program
                 {
                     End(i);
                 }
+                fingers.RemoveAll(f => f.phase == TouchPhase.Canceled);
                 SendTouches();
                 break;
             case "key":
@@ -205,10 +207,11 @@ static class Program
         fingers[i] = t;
     }
 
+    // A finger that no frame has seen yet is dropped; any other ends on the next frame.
     static void End(int i)
     {
         Touch t = fingers[i];
-        t.phase = TouchPhase.Ended;
+        t.phase = t.phase == TouchPhase.Began ? TouchPhase.Canceled : TouchPhase.Ended;
         fingers[i] = t;
     }
 

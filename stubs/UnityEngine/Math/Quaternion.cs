@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Quaternion, rotations with the engine's conventions
 // (left-handed, degrees; Euler applies z, then x, then y; LookRotation looks along +z with +y up).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -85,7 +84,7 @@ namespace UnityEngine
                 deg += 360.0;
             }
             float f = (float)deg;
-            return f >= 360f ? 0f : f;
+            return f >= 360f || f == 0f ? 0f : f;
         }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -281,7 +280,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+            return "(" + Vector3.F1(x) + ", " + Vector3.F1(y) + ", " + Vector3.F1(z) + ", " + Vector3.F1(w) + ")";
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Vector2, a 2D vector with the engine's math.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -145,7 +144,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
+            return "(" + Vector3.F1(x) + ", " + Vector3.F1(y) + ")";
         }
     }
 }

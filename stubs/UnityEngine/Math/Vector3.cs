@@ -211,7 +211,14 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
+            return "(" + F1(x) + ", " + F1(y) + ", " + F1(z) + ")";
+        }
+
+        // One decimal, invariant culture, without a sign on a value that rounds to zero ("0.0", not "-0.0").
+        internal static string F1(float f)
+        {
+            string s = f.ToString("F1", CultureInfo.InvariantCulture);
+            return s == "-0.0" ? "0.0" : s;
         }
     }
 }

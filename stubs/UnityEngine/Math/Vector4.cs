@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): Vector4, a four-component vector (shader vectors).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -38,7 +37,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+            return "(" + Vector3.F1(x) + ", " + Vector3.F1(y) + ", " + Vector3.F1(z) + ", " + Vector3.F1(w) + ")";
         }
     }
 }

@@ -352,6 +352,7 @@ namespace UnityEngine
             float accel = 0f, brake = 0f, steer = 0f;
             int steered = 0;
             bool grounded = false;
+            Vector3 normal = Vector3.zero;
             foreach (WheelCollider w in wheels)
             {
                 if (w.steerAngle != 0f)
@@ -363,6 +364,7 @@ namespace UnityEngine
                 if (!w.GroundHit(colliders, body, out hit))
                     continue;
                 grounded = true;
+                normal += hit.normal;
                 float r = Mathf.Max(w.WorldRadius, 0.01f);
                 accel += w.motorTorque / r * invMass;
                 brake += Mathf.Abs(w.brakeTorque) / r * invMass;
@@ -376,9 +378,10 @@ namespace UnityEngine
             float speed = Vector3.Dot(v, heading) + accel * dt;
             speed = speed > 0f ? Mathf.Max(0f, speed - brake * dt) : Mathf.Min(0f, speed + brake * dt);
             float yawRate = steered > 0 ? speed * Mathf.Tan(steer / steered * Mathf.Deg2Rad) / Wheelbase : 0f;
-            // The ground holds the car upright: only yaw (steering and torque about y) turns it; spin stops.
+            // The ground holds the car upright on it: only yaw (steering and torque about y) turns it; spin stops.
             float yaw = (yawRate + body.angularVelocity.y) * dt * Mathf.Rad2Deg;
             t.rotation = Quaternion.AngleAxis(yaw, Vector3.up) * t.rotation;
+            t.rotation = Quaternion.FromToRotation(t.up, normal.normalized) * t.rotation;
             body.angularVelocity = Vector3.zero;
             body.velocity = Flat(t.forward) * speed + new Vector3(0f, v.y, 0f);
             foreach (WheelCollider w in wheels)
