@@ -1,7 +1,6 @@
 // The example host's builder of the "Menu" scene: the camera rig, the planet with its level craters, and the canvas
 // with the main menu, its panels (as prefabs) and labels.
 using System.Collections.Generic;
-using Achievements;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,6 +12,7 @@ static class MenuScene
         // 3 panels, 4 vehicles); the camera keeps looking at the target.
         GameObject rig = Kit.Obj("MenuCameraAnim");
         MenuCameraAnim cameraAnim = Kit.Add<MenuCameraAnim>(rig);
+        Kit.Add<CameraController>(rig);
         GameObject camObj = Kit.Obj("Main Camera", rig.transform);
         camObj.tag = "MainCamera";
         Camera cam = Kit.Add<Camera>(camObj);

@@ -133,8 +133,7 @@ static class Program
                 Frame();
                 break;
             case "toggle":
-                Transform t = FindObject(arg);
-                Toggle toggle = t == null ? null : t.GetComponent<Toggle>();
+                Toggle toggle = Engine.ActiveComponents<Toggle>(true).FirstOrDefault(x => x.gameObject.name == arg);
                 if (toggle == null)
                 {
                     Console.WriteLine("no toggle named " + arg);

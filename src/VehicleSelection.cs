@@ -54,7 +54,7 @@ public class VehicleSelection : MonoBehaviour
 
     private int fingerId = -1;
 
-    public static VehicleType OverrideDefaultVehicle { get; set; }
+    public static VehicleType OverrideDefaultVehicle { get; set; } = VehicleType.None;
 
     private void Start()
     {
