@@ -47,11 +47,7 @@ static partial class LevelScene
         skid.tag = Tags.Skidmarks;
         Kit.Add<Skidmarks>(skid);
 
-        var cam = Kit.Obj("Main Camera");
-        cam.tag = "MainCamera";
-        Kit.Add<Camera>(cam);
-        Kit.Add<MainCameraTag>(cam);
-        Kit.Add<AudioListener>(cam);
+        var cam = Kit.MainCamera().gameObject;
         var chase = Kit.Add<ChaseCamera>(cam);
         chase.PositionOffset = new Vector3(0, 30, -18);
         chase.LeanDist = 1;

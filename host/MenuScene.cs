@@ -13,13 +13,9 @@ static class MenuScene
         GameObject rig = Kit.Obj("MenuCameraAnim");
         MenuCameraAnim cameraAnim = Kit.Add<MenuCameraAnim>(rig);
         Kit.Add<CameraController>(rig);
-        GameObject camObj = Kit.Obj("Main Camera", rig.transform);
-        camObj.tag = "MainCamera";
-        Camera cam = Kit.Add<Camera>(camObj);
-        cam.fieldOfView = 60;
-        Kit.Add<MainCameraTag>(camObj);
+        Camera cam = Kit.MainCamera(rig.transform);
+        GameObject camObj = cam.gameObject;
         CameraCorners corners = Kit.Add<CameraCorners>(camObj);
-        Kit.Add<AudioListener>(camObj);
         GameObject target = Kit.Obj("CamTarget", rig.transform);
         GameObject up = Kit.Obj("CamUp", rig.transform);
         up.transform.position = new Vector3(0, 100, 0);

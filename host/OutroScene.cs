@@ -7,11 +7,7 @@ static class OutroScene
 {
     public static void Build()
     {
-        GameObject camObj = Kit.Obj("Main Camera");
-        camObj.tag = "MainCamera";
-        Kit.Add<Camera>(camObj).fieldOfView = 60;
-        Kit.Add<MainCameraTag>(camObj);
-        Kit.Add<AudioListener>(camObj);
+        GameObject camObj = Kit.MainCamera().gameObject;
         camObj.transform.position = new Vector3(0, 10, -20);
         camObj.transform.LookAt(Vector3.zero);
 

@@ -8,11 +8,7 @@ static class VehiclesScene
 {
     public static void Build()
     {
-        GameObject camObj = Kit.Obj("Main Camera");
-        camObj.tag = "MainCamera";
-        Kit.Add<Camera>(camObj).fieldOfView = 60;
-        Kit.Add<MainCameraTag>(camObj);
-        Kit.Add<AudioListener>(camObj);
+        GameObject camObj = Kit.MainCamera().gameObject;
         camObj.transform.position = new Vector3(0, 4, -9);
         camObj.transform.LookAt(new Vector3(0, 1, 0));
 

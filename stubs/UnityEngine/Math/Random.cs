@@ -5,13 +5,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static System.Random rng = new System.Random(12345);
-
-        // Restarts the sequence from a seed (tests may call it for repeatable runs).
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
+        private static readonly System.Random rng = new System.Random(12345);
 
         // An integer in [min, max) (min when max <= min).
         public static int Range(int min, int max)
