@@ -217,7 +217,23 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, "[exception] ", exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
+            Write(LogType.Exception, "[exception] ", exception.GetType().Name + ": " + exception.Message, Trace(exception));
+        }
+
+        // The stack trace in the engine's form, a "Type:Method()" line a frame; the frames of the stand-in's
+        // reflection calls are left out, so the same fault gives the same trace every time.
+        static string Trace(Exception exception)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(exception, false).GetFrames())
+            {
+                System.Reflection.MethodBase method = frame.GetMethod();
+                if (method != null && method.DeclaringType != null && method.DeclaringType.Namespace != "System.Reflection")
+                {
+                    sb.Append(method.DeclaringType.FullName).Append(':').Append(method.Name).Append("()\n");
+                }
+            }
+            return sb.ToString();
         }
 
         public static void LogException(Exception exception, Object context) { LogException(exception); }
