@@ -212,7 +212,7 @@ public class JobTests : IDisposable
         });
         string output = HostRun.Run(Play(3) + "wait 5\nscreen\nkey Escape\nwait 0.5\nclick MenuBtn\nwait 3\ntap 5 5\nclick AchievementsBtn\nwait 1\nscreen\n", dir);
         var screens = Screens(output);
-        Assert.Equal(1, HostRun.Lines(output, "[analytics] event achievement Forkalicious achieved 1").Length);
+        Assert.Single(HostRun.Lines(output, "[analytics] event achievement Forkalicious achieved 1"));
         Assert.Contains("[social] progress ACHIEVEMENT_ID_FORKLIFT 100", output);
         Assert.Contains("AchiName: Forkalicious", screens[0]);
         Assert.Matches("Title: Forkalicious\n.*\n.*Progress: DONE", screens[1]);
@@ -382,11 +382,13 @@ public class JobTests : IDisposable
             try
             {
                 Assert.Contains("listening", server.StandardOutput.ReadLine());
-                string output = HostRun.Run("wait 3\ntap 5 5\nscreen\nclick PromoBanner\n", Saved(2), "promobackend.example=127.0.0.1:" + port);
+                string output = HostRun.Run("wait 3\ntap 5 5\nscreen\nclick PromoBanner\nclick VehiclesBtn\nwait 3\nclick CloseBtn\nwait 3\nscreen\n", Saved(2), "promobackend.example=127.0.0.1:" + port);
                 Assert.Contains("button Canvas/FenladexPromoArea/PromoBanner", Screens(output)[0]);
                 Assert.Contains("[url] http://fenladex.example/promo", output);
+                Assert.Contains("button Canvas/FenladexPromoArea/PromoBanner", Screens(output)[1]);
                 server.Kill();
                 string request = server.StandardOutput.ReadToEnd();
+                Assert.Single(HostRun.Lines(request, "promo request"));
                 Assert.Contains("\"gameId\":", request);
                 Assert.Contains("\"platform\":\"LinuxEditor\"", request);
                 Assert.Contains("\"levels\":2", request);
