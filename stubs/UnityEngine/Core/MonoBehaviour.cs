@@ -35,7 +35,6 @@ namespace UnityEngine
 
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
 
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
     }
 
     public class YieldInstruction

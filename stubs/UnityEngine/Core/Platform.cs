@@ -76,7 +76,6 @@ namespace UnityEngine
         static Touch[] touchesNow = new Touch[0];
         static HashSet<KeyCode> held = new HashSet<KeyCode>();
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static HashSet<KeyCode> up = new HashSet<KeyCode>();
         static Vector3 mouse;
         static bool mouseHeld, mouseDown, mouseUp;
 
@@ -96,9 +95,6 @@ namespace UnityEngine
                 }
             }
             pendingDown.Clear();
-            up = before;
-            up.ExceptWith(held);
-            up.ExceptWith(down);
             mouse = pendingMouse;
             mouseHeld = pendingMouseHeld;
             mouseDown = pendingMouseDown;
@@ -114,7 +110,6 @@ namespace UnityEngine
             pendingDown.Clear();
             held.Clear();
             down.Clear();
-            up.Clear();
             pendingMouse = mouse = Vector3.zero;
             pendingMouseHeld = pendingMouseDown = pendingMouseUp = mouseHeld = mouseDown = mouseUp = false;
         }
@@ -126,7 +121,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key) || down.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
         public static Vector3 mousePosition { get { return mouse; } }
         public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseDown); }
@@ -242,7 +236,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 

@@ -28,11 +28,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
-
         internal void Add(Delegate call)
         {
             Calls.Add(call);

@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Alpha = 1f;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -27,12 +26,6 @@ namespace UnityEngine
             get { return m_Interactable; }
             set { m_Interactable = value; }
         }
-
-        public bool blocksRaycasts
-        {
-            get { return m_BlocksRaycasts; }
-            set { m_BlocksRaycasts = value; }
-        }
     }
 }
 
@@ -44,7 +37,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public Color color
         {
@@ -69,12 +61,6 @@ namespace UnityEngine.UI
                 return s_DefaultMaterial;
             }
             set { m_Material = value; }
-        }
-
-        public bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
     }
 

@@ -31,7 +31,6 @@ namespace UnityEngine
         public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
         public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
         // Width / height of the target (the screen) unless set.
         public float aspect { get { return m_Aspect > 0f ? m_Aspect : (float)PixelWidth / Mathf.Max(PixelHeight, 1); } set { m_Aspect = value; } }
