@@ -1,5 +1,4 @@
 // The example host: builder of the 20 level scenes (Level_*), varying by level index (see shared/SCENES.md).
-using System.Reflection;
 using UnityEngine;
 
 static partial class LevelScene
@@ -139,17 +138,6 @@ static partial class LevelScene
     }
 
     // Sets a (private) serialized field by name, as the inspector would.
-    static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo f = null;
-        while (f == null && type != null)
-        {
-            f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            type = type.BaseType;
-        }
-        f.SetValue(target, value);
-    }
 
     static ParticleSystem Particles(string name, Transform parent)
     {

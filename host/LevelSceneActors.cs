@@ -55,14 +55,14 @@ static partial class LevelScene
         player.DecoyRechargeTime = 6;
 
         var cc = Kit.Add<CarController>(car);
-        Set(cc, "CarDriveType", CarDriveType.FourWheelDrive);
-        Set(cc, "WheelColliders", colliders);
-        Set(cc, "WheelMeshes", meshes);
-        Set(cc, "WheelContainers", containers);
-        Set(cc, "FullTorqueOverAllWheels", torque);
-        Set(cc, "MaximumSteerAngle", 20f);
-        Set(cc, "SpeedType", SpeedType.MPH);
-        Set(cc, "centerOfMassOffset", At("CenterOfMass", t, new Vector3(0, -0.3f, 0)));
+        Kit.Set(cc, "CarDriveType", CarDriveType.FourWheelDrive);
+        Kit.Set(cc, "WheelColliders", colliders);
+        Kit.Set(cc, "WheelMeshes", meshes);
+        Kit.Set(cc, "WheelContainers", containers);
+        Kit.Set(cc, "FullTorqueOverAllWheels", torque);
+        Kit.Set(cc, "MaximumSteerAngle", 20f);
+        Kit.Set(cc, "SpeedType", SpeedType.MPH);
+        Kit.Set(cc, "centerOfMassOffset", At("CenterOfMass", t, new Vector3(0, -0.3f, 0)));
 
         Kit.Add<AntiStuck>(car).RaycastMask = 1 << ObstacleLayer;
         Kit.Add<CarUserControl>(car);
@@ -150,8 +150,8 @@ static partial class LevelScene
         var model = Kit.Prefab(arm ? "DropArmModel" : "DropShipModel");
         Kit.Obj("Hull", model.transform);
         var holder = Kit.Obj("Model", t);
-        Set(Kit.Add<PrefabContainer>(holder), "Prefab", model);
-        Set(holder.GetComponent<PrefabContainer>(), "AutoUpdate", true);
+        Kit.Set(Kit.Add<PrefabContainer>(holder), "Prefab", model);
+        Kit.Set(holder.GetComponent<PrefabContainer>(), "AutoUpdate", true);
 
         var hook = At("Hook", t, new Vector3(0, -1, 0));
         var top = At("Top", t, new Vector3(0, 2, 0));
