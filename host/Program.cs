@@ -219,11 +219,13 @@ static class Program
         return Engine.ActiveComponents<Transform>().FirstOrDefault(t => t.gameObject.name == name);
     }
 
-    // The first active, interactable button whose object has the name, else whose object or children show the text
-    // (exact text first, then text starting with it).
+    // The first active, interactable, shown button whose object has the name, else whose object or children show the
+    // text (exact text first, then text starting with it); while a modal dialog is open, only the topmost one's buttons.
     static Button FindButton(string name)
     {
-        List<Button> buttons = Engine.ActiveComponents<Button>(true).Where(b => b.interactable).ToList();
+        ModalBackdrop modal = Engine.ActiveComponents<ModalBackdrop>().LastOrDefault();
+        List<Button> buttons = Engine.ActiveComponents<Button>(true)
+            .Where(b => b.interactable && Shown(b.transform) && (modal == null || b.GetComponentInParent<ModalBackdrop>() == modal)).ToList();
         Func<Button, Func<string, bool>, bool> shows = (b, match) =>
             b.GetComponentsInChildren<Text>().Any(x => x.gameObject.activeInHierarchy && x.text != null && match(x.text.Trim()));
         return buttons.FirstOrDefault(b => b.gameObject.name == name)
@@ -244,9 +246,16 @@ static class Program
         }
     }
 
+    // Whether the object can be seen: its world scale is not zero on any axis (so neither is any parent's).
+    static bool Shown(Transform t)
+    {
+        Vector3 scale = t.lossyScale;
+        return scale.x != 0 && scale.y != 0 && scale.z != 0;
+    }
+
     static void Print(Transform t, string path)
     {
-        if (!t.gameObject.activeInHierarchy)
+        if (!t.gameObject.activeInHierarchy || !Shown(t))
         {
             return;
         }

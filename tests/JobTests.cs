@@ -113,7 +113,7 @@ public class JobTests : IDisposable
     public void Job02_MainMenuButtonsOpenPanelsAndScenes()
     {
         string output = HostRun.Run("wait 1\ntap 5 5\nscreen\n" +
-            "click SettingsBtn\nwait 1\nscreen\nkey Escape\nclick CloseBtn\nwait 1\n" +
+            "click SettingsBtn\nwait 1\nscreen\nclick LevelSelectBtn\nkey Escape\nclick CloseBtn\nwait 1\n" +
             "click AchievementsBtn\nwait 1\nscreen\nclick CloseBtn\nwait 1\n" +
             "click AboutBtn\nwait 1\nscreen\nclick CloseBtn\nwait 1\nscreen\n" +
             "click MoreGamesBtn\nclick SocialBtn\n" +
@@ -124,6 +124,8 @@ public class JobTests : IDisposable
         Assert.Contains("text Canvas/DifficultyLabel: diff: 0.90", screens[0]);
         Assert.Contains("Days left on this pre-release demo.", screens[0]);
         Assert.Contains("SettingsPanel(Clone)", screens[1]);
+        Assert.DoesNotContain("button Canvas/Menu/LevelSelectBtn", screens[1]);
+        Assert.Contains("no button named LevelSelectBtn", output);
         Assert.Contains("AchievementsPanel(Clone)", screens[2]);
         Assert.Contains("AboutPanel(Clone)", screens[3]);
         Assert.DoesNotContain("Panel(Clone)", screens[4]);
@@ -137,10 +139,11 @@ public class JobTests : IDisposable
     [Fact]
     public void Job03_LevelSelectionListsLevelsAndStartsTheChosenOne()
     {
-        string output = HostRun.Run("wait 1\ntap 5 5\nclick LevelSelectBtn\nwait 7\nscreen\n" +
-            "click #04\nwait 1\nclick StartBtn\nwait 3\nscreen\n" +
-            "hold G\nwait 0.1\nclick #04\nunhold G\nwait 1\nclick StartBtn\nwait 3\nscreen\n", Saved(2, d => d.LevelResults["Level_0_first"].Time = 30));
+        string output = HostRun.Run("wait 1\ntap 5 5\nclick LevelSelectBtn\nwait 7\nscreen\nclick StartBtn\n" +
+            "click #04\nwait 1\nscreen\n" +
+            "hold G\nwait 0.1\nclick #04\nunhold G\nwait 1\nscreen\nclick StartBtn\nwait 3\nscreen\n", Saved(2, d => d.LevelResults["Level_0_first"].Time = 30));
         var screens = Screens(output);
+        const string panel = "button Canvas/Menu/LevelSelectionPanel(Clone)/";
         const string button = "Canvas/Menu/LevelSelectionPanel(Clone)/LevelButton(Clone)";
         Func<int, string> block = n =>
         {
@@ -156,8 +159,14 @@ public class JobTests : IDisposable
         Assert.Contains("/Result: -\n", block(3));
         Assert.DoesNotContain("Star", block(3));
         Assert.Contains("/Result: locked\n", block(4));
-        Assert.Equal("scene Menu", Scene(screens[1]));
-        Assert.Equal("scene Level_generic", Scene(screens[2]));
+        Assert.Contains(panel + "CloseBtn\n", screens[0]);
+        Assert.DoesNotContain(panel + "StartBtn\n", screens[0]);
+        Assert.Contains("no button named StartBtn", output);
+        Assert.DoesNotContain(panel + "StartBtn\n", screens[1]);
+        Assert.Contains(panel + "StartBtn\n", screens[2]);
+        Assert.Contains(panel + "CancelBtn\n", screens[2]);
+        Assert.DoesNotContain(panel + "CloseBtn\n", screens[2]);
+        Assert.Equal("scene Level_generic", Scene(screens[3]));
     }
 
     [Fact]
@@ -265,7 +274,7 @@ public class JobTests : IDisposable
         Assert.DoesNotContain("BoostBtn", Screens(locked)[0]);
         Assert.DoesNotContain("DecoyBtn", Screens(locked)[0]);
 
-        string output = HostRun.Run(Play(4) + "wait 4\nscreen\nwait 12\nscreen\nclick BoostBtn\nclick DecoyBtn\nwait 0.5\nwhere Decoy(Clone)\nscreen\n", Saved(3));
+        string output = HostRun.Run(Play(4) + "wait 4\nscreen\nwait 2\nscreen\nclick BoostBtn\nclick DecoyBtn\nwait 0.5\nwhere Decoy(Clone)\nscreen\n", Saved(3));
         var screens = Screens(output);
         Assert.Matches("image Canvas/Hud/BoostBtn fill=0[.,]", screens[0]);
         Assert.Contains("image Canvas/Hud/BoostBtn fill=1\n", screens[1]);
@@ -360,10 +369,16 @@ public class JobTests : IDisposable
     public void Job14_BuyingNoAdsIsDeclined()
     {
         string dir = HostRun.NewDir();
-        string output = HostRun.Run("wait 1\ntap 5 5\nclick SettingsBtn\nwait 1\nscreen\nclick NoAdsBtn\nwait 1\nscreen\n", dir);
+        string output = HostRun.Run("wait 1\ntap 5 5\nclick SettingsBtn\nwait 1\nscreen\nclick NoAdsBtn\nwait 1\nscreen\n" +
+            "click CloseBtn\nwait 1\nscreen\nclick OK\nwait 1\nclick CloseBtn\nwait 1\nscreen\n", dir);
         var screens = Screens(output);
         Assert.Contains("NoAdsBtn/Text: Remove ads $0.99", screens[0]);
         Assert.Contains("text Canvas/Dialog(Clone)/Message: Purchase Failed\\nPurchase Failure Reason: Payment Declined", screens[1]);
+        // the open dialog holds the screen: the panel's Close is reached only after OK
+        Assert.Single(HostRun.Lines(output, "no button named CloseBtn"));
+        Assert.Contains("SettingsPanel(Clone)", screens[2]);
+        Assert.DoesNotContain("SettingsPanel(Clone)", screens[3]);
+        Assert.DoesNotContain("Dialog(Clone)", screens[3]);
         Assert.Contains("\"IAPProducts\":[]", SavedJson(HostRun.Run("wait 1\n", dir)));
     }
 

@@ -8,14 +8,14 @@ namespace fenladex.gui
     public abstract class Anim : MonoBehaviour
     {
         /// <summary>
-        /// IN and OUT are other spellings of In and Out.
+        /// In shows, Out hides. The upper-case spellings are reversed: IN hides (Out) and OUT shows (In).
         /// </summary>
         public enum InOut
         {
             In,
             Out,
-            IN = In,
-            OUT = Out
+            IN = Out,
+            OUT = In
         }
 
         /// <summary>
