@@ -75,12 +75,17 @@ static class LoadingScene
         Kit.Add<PreloaderInstantiator>(Kit.Obj("PreloaderInstantiator")).Prefabs = new List<GameObject> { preload };
     }
 
-    // A message box: "Message" text and an OK button that closes it.
+    // A message box: a full-screen backdrop that takes every touch, holding the box, "Message" text and an OK button
+    // that closes it.
     static GameObject DialogPrefab()
     {
         GameObject dialog = Kit.Prefab("Dialog");
-        Kit.Rect(dialog, 600, 300);
+        Kit.Rect(dialog, 1280, 720);
         Kit.Add<Image>(dialog);
+        Kit.Add<ModalBackdrop>(dialog);
+        GameObject box = Kit.Obj("Box", dialog.transform);
+        Kit.Rect(box, 600, 300);
+        Kit.Add<Image>(box);
         Kit.Label("Message", dialog.transform, "");
         Button ok = Kit.Btn("OkBtn", dialog.transform, "OK");
         Kit.Add<CloseButton>(ok.gameObject).Target = dialog;
