@@ -219,10 +219,12 @@ public class JobTests : IDisposable
             d.SelectedVehicle = VehicleType.Forklift;
             d.AchievementData.Add(new Achievements.AchievementData { Id = AchievementType.GoingPlaces, Progress = 0.4f });
         });
-        string output = HostRun.Run(Play(3) + "wait 5\nscreen\nkey Escape\nwait 0.5\nclick MenuBtn\nwait 3\ntap 5 5\nclick AchievementsBtn\nwait 1\nscreen\n", dir);
+        string output = HostRun.Run(Play(3) + "wait 2\nkey C\nwait 0.2\nkey C\nwait 2.8\nscreen\nkey Escape\nwait 0.5\nclick MenuBtn\nwait 3\ntap 5 5\nclick AchievementsBtn\nwait 1\nscreen\n", dir);
         var screens = Screens(output);
         Assert.Single(HostRun.Lines(output, "[analytics] event achievement Forkalicious achieved 1"));
         Assert.Contains("[social] progress ACHIEVEMENT_ID_FORKLIFT 100", output);
+        // two debug pushes throw the car, which lands away from where it left the ground
+        Assert.Contains(HostRun.Lines(output, "[social] progress ACHIEVEMENT_ID_AIR_TIME "), l => float.Parse(l.Split(' ')[3], System.Globalization.CultureInfo.InvariantCulture) > 0.1);
         Assert.Contains("AchiName: Forkalicious", screens[0]);
         Assert.Matches("Title: Forkalicious\n.*\n.*Progress: DONE", screens[1]);
         Assert.Matches("Title: First Steps\n.*\n.*Progress: 0%", screens[1]);
@@ -429,7 +431,8 @@ public class JobTests : IDisposable
         Assert.Contains("[audio] play music_menu", output);
         Assert.Contains("[audio] play music_game_base", output);
         Assert.Contains("[audio] play engine", output);
-        Assert.Contains("[audio] play friction", output);
+        // past the start-up blip, friction sounds only when the car corners or brakes
+        Assert.Contains("[audio] play friction", output.Substring(output.IndexOf("[audio] stop friction", StringComparison.Ordinal)));
         Assert.Contains("[audio] one-shot sfx_Button 1", output);
         string game = output.Substring(output.IndexOf("[audio] play music_game_base", StringComparison.Ordinal));
         Assert.Contains("[audio] play music_menu", game);
@@ -465,7 +468,7 @@ public class JobTests : IDisposable
     public void Job20_CamerasFollowTilesRecycleAndTheOutroScrolls()
     {
         string output = HostRun.Run(Play(2) + "wait 2\nwhere GroundTile(Clone)\nwait 2\nwhere TharsisCar(Clone)\nwhere Main Camera\n" +
-            "wait 3\nwhere GroundTile(Clone)\nwhere TharsisCar(Clone)\nwhere Main Camera\n", Saved(2));
+            "wait 3\nwhere GroundTile(Clone)\nwhere TharsisCar(Clone)\nwhere Main Camera\nkey C\nwait 3\nwhere TharsisCar(Clone)\n", Saved(2));
         var tiles = HostRun.Lines(output, "GroundTile(Clone) at (").Select(l => Parse(l, "GroundTile(Clone)")).ToArray();
         var cars = HostRun.Lines(output, "TharsisCar(Clone) at (").Select(l => Parse(l, "TharsisCar(Clone)")).ToArray();
         var cams = HostRun.Lines(output, "Main Camera at (").Select(l => Parse(l, "Main Camera")).ToArray();
@@ -473,6 +476,7 @@ public class JobTests : IDisposable
         Assert.InRange((cams[1][2] - cars[1][2]) - (cams[0][2] - cars[0][2]), -2f, 2f);
         Assert.InRange(cams[1][2] - cars[1][2], -40f, 0f);
         Assert.True(tiles[1][2] > tiles[0][2] + 200, "a ground tile left behind moves ahead of the car");
+        Assert.InRange(cars[2][1], 0f, 1.5f);
 
         // the last level leads to the Outro, whose ground scrolls in a loop and whose level list starts a level
         output = HostRun.Run(Play(20) + "wait 50\nclick NextBtn\nwait 4\nscreen\nwhere GroundTile(Clone)\nwait 60\nwhere GroundTile(Clone)\nclick Level_easy\nwait 4\nscreen\n", Saved(19));

@@ -1,11 +1,12 @@
-// Stand-in for the Unity engine (UnityEngine): Random, the engine's random numbers, here from a seeded System.Random.
+// Stand-in for the Unity engine (UnityEngine): Random, the engine's random numbers, here from a System.Random seeded
+// afresh at each start.
 using System;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random rng = new System.Random(12345);
+        private static readonly System.Random rng = new System.Random();
 
         // An integer in [min, max) (min when max <= min).
         public static int Range(int min, int max)

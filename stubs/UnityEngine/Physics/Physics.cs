@@ -58,6 +58,7 @@ namespace UnityEngine
         public const int AllLayers = -1;
 
         private const float Wheelbase = 2.5f;
+        private const float Gravity = 9.81f;
 
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -345,7 +346,8 @@ namespace UnityEngine
             Contacts(colliders, owners);
         }
 
-        // The toy car: grounded wheels push it along its heading and the steered ones turn it.
+        // The toy car: grounded wheels push it along its heading and the steered ones turn it; with none grounded it
+        // falls. Each wheel keeps the step's slips (in g) for its ground hit: cornering and braking.
         private static void Drive(Rigidbody body, List<WheelCollider> wheels, List<Collider> colliders, float dt)
         {
             float invMass = 1f / Mathf.Max(body.mass, 1e-4f);
@@ -370,22 +372,35 @@ namespace UnityEngine
                 brake += Mathf.Abs(w.brakeTorque) / r * invMass;
             }
             if (!grounded)
+            {
+                foreach (WheelCollider w in wheels)
+                    w.forwardSlip = w.sidewaysSlip = 0f;
+                body.velocity += Vector3.down * Gravity * dt;
                 return;
+            }
 
             Transform t = body.transform;
             Vector3 v = body.velocity;
             Vector3 heading = Flat(t.forward);
-            float speed = Vector3.Dot(v, heading) + accel * dt;
-            speed = speed > 0f ? Mathf.Max(0f, speed - brake * dt) : Mathf.Min(0f, speed + brake * dt);
+            float unbraked = Vector3.Dot(v, heading) + accel * dt;
+            float speed = unbraked > 0f ? Mathf.Max(0f, unbraked - brake * dt) : Mathf.Min(0f, unbraked + brake * dt);
             float yawRate = steered > 0 ? speed * Mathf.Tan(steer / steered * Mathf.Deg2Rad) / Wheelbase : 0f;
+            yawRate += body.angularVelocity.y;
+            float forwardSlip = (Mathf.Abs(unbraked) - Mathf.Abs(speed)) / dt / Gravity;
+            float sidewaysSlip = Mathf.Abs(speed * yawRate) / Gravity;
             // The ground holds the car upright on it: only yaw (steering and torque about y) turns it; spin stops.
-            float yaw = (yawRate + body.angularVelocity.y) * dt * Mathf.Rad2Deg;
+            float yaw = yawRate * dt * Mathf.Rad2Deg;
             t.rotation = Quaternion.AngleAxis(yaw, Vector3.up) * t.rotation;
             t.rotation = Quaternion.FromToRotation(t.up, normal.normalized) * t.rotation;
             body.angularVelocity = Vector3.zero;
-            body.velocity = Flat(t.forward) * speed + new Vector3(0f, v.y, 0f);
+            // A wheel on the ground stops the fall.
+            body.velocity = Flat(t.forward) * speed + new Vector3(0f, Mathf.Max(v.y, 0f), 0f);
             foreach (WheelCollider w in wheels)
+            {
                 w.rpm = speed / (2f * Mathf.PI * Mathf.Max(w.WorldRadius, 0.01f)) * 60f;
+                w.forwardSlip = forwardSlip;
+                w.sidewaysSlip = sidewaysSlip;
+            }
         }
 
         private static Vector3 Flat(Vector3 v)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the rigid body, plain state that Physics.Step moves by its velocity
-// (no gravity); forces change the velocity at once.
+// (no gravity, but for a wheeled car with no wheel on the ground); forces change the velocity at once.
 using UnityEngine;
 
 namespace UnityEngine

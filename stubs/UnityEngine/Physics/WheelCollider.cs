@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): the wheel collider, a sphere that finds the ground with a ray cast
-// down by radius + suspensionDistance; Physics.Step drives its body as a toy car.
+// down by radius + suspensionDistance; Physics.Step drives its body as a toy car and sets the slips its hit reports.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,6 +23,7 @@ namespace UnityEngine
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
         public float rpm { get; internal set; }
+        internal float forwardSlip, sidewaysSlip;
 
         internal override bool GetShape(out Vector3 c, out Vector3 e) { return Sphere(m_Center, m_Radius, out c, out e); }
 
@@ -60,6 +61,8 @@ namespace UnityEngine
                 hit.collider = c;
                 hit.point = h.point;
                 hit.normal = h.normal;
+                hit.forwardSlip = forwardSlip;
+                hit.sidewaysSlip = sidewaysSlip;
             }
             return hit.collider != null;
         }
