@@ -28,7 +28,7 @@ public class DebugPusher : MonoBehaviour
 			Vector3 randomPos = Random.onUnitSphere;
 			randomPos.y = 0.2f;
 
-			player.GetComponent<Rigidbody>().AddForceAtPosition(dir * PushForceStrength, randomPos, ForceMode.VelocityChange);
+			player.GetComponent<Rigidbody>().AddForceAtPosition(dir * PushForceStrength, player.transform.position + randomPos, ForceMode.VelocityChange);
 		}
     }
 }

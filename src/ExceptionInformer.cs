@@ -9,6 +9,11 @@ public class ExceptionInformer : MonoBehaviour
         Application.logMessageReceived += onLog;
     }
 
+    private void OnDestroy()
+    {
+        Application.logMessageReceived -= onLog;
+    }
+
     System.Collections.Generic.List<string> history = new System.Collections.Generic.List<string>();
 
     private void onLog(string condition, string stackTrace, LogType type)

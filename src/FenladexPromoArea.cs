@@ -63,8 +63,8 @@ public class FenladexPromoArea : MonoBehaviour {
 			{
 				WWW imgReq = new WWW(resp.img);
 				yield return imgReq;
-				Texture2D tex = imgReq.texture;
-				if (tex != null)
+				Texture2D tex = new Texture2D(2, 2);
+				if (string.IsNullOrEmpty(imgReq.error) && tex.LoadImage(imgReq.bytes))
 				{
 					CacheImage = tex;
 					HandleResponse(resp, tex);

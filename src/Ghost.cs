@@ -20,7 +20,7 @@ public class Ghost : MonoBehaviour
     {
         pathIndex = 0;
 
-        if (Path.pathData.Count < PathEntry.StepSize) {
+        if (Path.pathData.Count < 2 * PathEntry.StepSize) {
             enabled = false;
             return;
         }

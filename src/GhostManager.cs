@@ -16,7 +16,7 @@ public class GhostManager : MonoBehaviour
         var paths = GhostStorage.GetPaths(Dependencies.Get<LevelMap>().CurrentLevel);
         foreach (var path in paths)
         {
-            if (path.pathData.Count < PathEntry.StepSize)
+            if (path.pathData.Count < 2 * PathEntry.StepSize)
                 continue;
 
             var ghostObject = Instantiate(GhostPrefab);

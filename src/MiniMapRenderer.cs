@@ -13,6 +13,8 @@ public class MiniMapRenderer : MonoBehaviour
         var cam = GetComponent<Camera>();
         cam.enabled = false;
         cam.RenderWithShader(ReplaceShader, "RenderType");
+        if (WriteMaps)
+            WriteMapToDisk();
     }
 
     void WriteMapToDisk()

@@ -70,7 +70,7 @@ public class Pickup : MonoBehaviour
 			}
 
 			var diff = collector.position - Tapes[i].position;
-			if (diff.magnitude <= marg)
+			if (!Tapes[i].gameObject.activeSelf || diff.magnitude <= marg)
 			{
 				Tapes[i].gameObject.SetActive(false);
 				finishes++;

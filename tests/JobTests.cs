@@ -419,6 +419,29 @@ public class JobTests : IDisposable
             }
         }
 
+        // An image link that answers with what is no image shows no banner.
+        var http = new HttpListener();
+        http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        http.Start();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            while (http.IsListening)
+            {
+                var context = http.GetContext();
+                string body = context.Request.HttpMethod == "POST" ? "{\"img\": \"http://promobackend.example/promo.png\", \"url\": \"http://fenladex.example/promo\"}" : "<html>moved</html>";
+                context.Response.OutputStream.Write(System.Text.Encoding.UTF8.GetBytes(body));
+                context.Response.Close();
+            }
+        });
+        try
+        {
+            Assert.DoesNotContain("PromoBanner", Screens(HostRun.Run("wait 3\ntap 5 5\nscreen\n", Saved(2), "promobackend.example=127.0.0.1:" + port))[0]);
+        }
+        finally
+        {
+            http.Stop();
+        }
+
         string offline = HostRun.Run("wait 3\ntap 5 5\nscreen\n", Saved(2));
         Assert.Contains("[log] Failed to download FenladexPromo error:", offline);
         Assert.DoesNotContain("PromoBanner", Screens(offline)[0]);

@@ -95,6 +95,11 @@ public abstract class Rig : IDisposable
         target.GetType().GetProperty(name, Any).SetValue(target, value);
     }
 
+    protected static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, Any).SetValue(target, value);
+    }
+
     // The kept Global object (inactive until Start() so that fields are set before Awake, as in a scene), the canvas,
     // the dialog prefab, and an sfx player with a clip for every id.
     protected void Services(params string[] levels)

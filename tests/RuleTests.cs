@@ -504,6 +504,58 @@ public class RuleTests : Rig
         Assert.Equal("boost", image.sprite.name);
     }
 
+    [Fact]
+    public void FullThrottleGivesEachOfTheFourWheelsItsShareOfTheTorque()
+    {
+        Obj("Ground").AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+        var car = Obj("Car");
+        car.SetActive(false);
+        car.transform.position = new Vector3(0, 1, 0);
+        var body = car.AddComponent<Rigidbody>();
+        body.mass = 50;
+        var controller = car.AddComponent<CarController>();
+        var wheels = new WheelCollider[4];
+        var meshes = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var wheel = Obj("Wheel" + i, car);
+            wheel.transform.localPosition = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.1f, i < 2 ? 1.3f : -1.3f);
+            wheels[i] = wheel.AddComponent<WheelCollider>();
+            meshes[i] = Obj("Mesh", wheel).transform;
+        }
+        SetField(controller, "WheelColliders", wheels);
+        SetField(controller, "WheelMeshes", meshes);
+        SetField(controller, "WheelContainers", wheels.Select(w => w.transform).ToArray());
+        SetField(controller, "FullTorqueOverAllWheels", 1000f);
+        controller.Topspeed = 200;
+        car.SetActive(true);
+        EngineHost.Frame();
+
+        controller.Move(0, 1, 0);
+        EngineHost.Run(0.5f);
+        // 250 Nm a wheel on wheels of 0.5 m under 50 kg: 40 m/s² for half a second.
+        Assert.InRange(body.velocity.magnitude, 18f, 22f);
+    }
+
+    [Fact]
+    public void TouchInputTakesUpAFingerThatWentDownWhileItWasDisabled()
+    {
+        Obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+        var input = Obj("Input").AddComponent<fenladex.input.TouchInputV2>();
+        EngineHost.Frame();
+        input.Enable(false);
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 300), phase = TouchPhase.Began });
+        EngineHost.Frame();
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 300), phase = TouchPhase.Stationary });
+        input.Enable(true);
+        Frames(2);
+        Assert.Equal(1, input.TouchCount);
+        Assert.Equal(new Vector2(100, 300), input.GetTouch(0).StartedPos);
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 300), phase = TouchPhase.Ended });
+        EngineHost.Frame();
+        Assert.DoesNotContain("[exception]", Out());
+    }
+
     class Breaks : MonoBehaviour
     {
         void Update()

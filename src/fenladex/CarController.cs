@@ -113,7 +113,7 @@ namespace fenladex
 			CapSpeed();
 
 			// wheel visuals
-			float rpmToHzMul = 60f * Time.deltaTime;
+			float rpmToHzMul = 6f * Time.deltaTime;
 			for (int i = 0; i < WheelColliders.Length; ++i)
 			{
 				Quaternion quat;
@@ -150,7 +150,7 @@ namespace fenladex
 			switch (CarDriveType)
 			{
 				case CarDriveType.FourWheelDrive:
-					float thrustTorque = accel * (engineTorque / 4f);
+					float thrustTorque = accel * engineTorque;
 					for (int i = 0; i < 4; i++)
 					{
 						var col = WheelColliders[i];
@@ -164,12 +164,12 @@ namespace fenladex
 					}
 					break;
 				case CarDriveType.FrontWheelDrive:
-					thrustTorque = accel * (engineTorque / 2f);
+					thrustTorque = accel * engineTorque;
 					float thrustTorqueFinal2 = thrustTorque * TorqueMul;
 					WheelColliders[1].motorTorque = WheelColliders[0].motorTorque = thrustTorqueFinal2;
 					break;
 				case CarDriveType.RearWheelDrive:
-					thrustTorque = accel * (engineTorque / 2f);
+					thrustTorque = accel * engineTorque;
 					float thrustTorqueFinal3 = thrustTorque * TorqueMul;
 					WheelColliders[2].motorTorque = WheelColliders[3].motorTorque = thrustTorqueFinal3;
 					break;

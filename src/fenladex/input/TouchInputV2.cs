@@ -99,12 +99,12 @@ namespace fenladex.input
                     tp.IsOverGui = EventSystem.current.IsPointerOverGameObject(tp.FingerId);
 
 
-                    if ( tp.Phase == UnityEngine.TouchPhase.Began ) {
+                    if ( tp.Phase == UnityEngine.TouchPhase.Began || !downAt.ContainsKey(tp.FingerId) ) {
                         downAt[tp.FingerId] = tp.Position;
                         startedOnGui[tp.FingerId] = tp.IsOverGui;
                     }
 
-                    if ( tp.Phase == UnityEngine.TouchPhase.Began || tp.Phase == UnityEngine.TouchPhase.Moved ) {
+                    if ( tp.Phase == UnityEngine.TouchPhase.Began || tp.Phase == UnityEngine.TouchPhase.Moved || !stationaryTime.ContainsKey(tp.FingerId) ) {
                         stationaryTime[tp.FingerId] = 0;
                     } else if ( UnityEngine.Vector2.Distance(downAt[tp.FingerId], tp.Position) < movedLimit ) {
                         stationaryTime[tp.FingerId] += UnityEngine.Time.unscaledDeltaTime;
@@ -139,6 +139,11 @@ namespace fenladex.input
                     tp.Phase = UnityEngine.TouchPhase.Stationary;
                 }
 
+                if ( !downAt.ContainsKey(tp.FingerId) ) {
+                    downAt[tp.FingerId] = tp.Position;
+                    startedOnGui[tp.FingerId] = tp.IsOverGui;
+                }
+
                 if ( UnityEngine.Input.GetMouseButtonDown(0) ) {
                     tp.Phase = UnityEngine.TouchPhase.Began;
                     downAt[tp.FingerId] = tp.Position;
@@ -153,7 +158,7 @@ namespace fenladex.input
 
                 tp.StartedPos = downAt[tp.FingerId];
 
-                if ( tp.Phase == UnityEngine.TouchPhase.Began || tp.Phase == UnityEngine.TouchPhase.Moved ) {
+                if ( tp.Phase == UnityEngine.TouchPhase.Began || tp.Phase == UnityEngine.TouchPhase.Moved || !stationaryTime.ContainsKey(tp.FingerId) ) {
                     stationaryTime[tp.FingerId] = 0;
                 } else if ( UnityEngine.Vector2.Distance(downAt[tp.FingerId], tp.Position) < movedLimit ) {
                     stationaryTime[tp.FingerId] += UnityEngine.Time.unscaledDeltaTime;
