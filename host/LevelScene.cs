@@ -137,8 +137,6 @@ static partial class LevelScene
         }
     }
 
-    // Sets a (private) serialized field by name, as the inspector would.
-
     static ParticleSystem Particles(string name, Transform parent)
     {
         return Kit.Add<ParticleSystem>(Kit.Obj(name, parent));
