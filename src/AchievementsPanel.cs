@@ -47,7 +47,7 @@ public class AchievementsPanel : MonoBehaviour {
 			if ( entry == null ) {
 				continue;
 			}
-			var go = Instantiate(EntryPrefab) as GameObject;
+			var go = Instantiate(EntryPrefab);
 			var rt = go.GetComponent<RectTransform>();
 			rt.SetParent(EntriesContainer, false);
 			rt.anchoredPosition = new Vector3(height, width);

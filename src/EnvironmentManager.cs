@@ -24,7 +24,7 @@ public class EnvironmentManager : MonoBehaviour {
 		int i=0;
 		for ( int x=0; x<TileGridSize; x++ ) {
 			for ( int y=0; y<TileGridSize; y++ ) {
-				var go = Instantiate(GroundTilePrefab) as GameObject;
+				var go = Instantiate(GroundTilePrefab);
 				go.transform.position = playerStart + new Vector3((x-TileGridSize/2)*TileSize, 0, (y-TileGridSize/2)*TileSize);
 				go.transform.SetParent(transform, false);
 				go.GetComponent<GroundTile>().ReGenHeight();

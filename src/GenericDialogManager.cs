@@ -41,7 +41,7 @@ public class GenericDialogManager : MonoBehaviour
 
     private void OpenDialog(Dialog dialog)
     {
-        var obj = (GameObject)Instantiate(DialogPrefab);
+        var obj = Instantiate(DialogPrefab);
         obj.transform.SetParent(Canvas.transform, false);
 
         obj.transform.Find("Message").GetComponent<Text>().text = dialog.Message;
@@ -54,7 +54,7 @@ public class GenericDialogManager : MonoBehaviour
 
     public GameObject OpenLoadingScreen()
     {
-        var obj = (GameObject)Instantiate(LoadingScreenPrefab);
+        var obj = Instantiate(LoadingScreenPrefab);
         obj.transform.SetParent(Canvas.transform, false);
 
         return obj;

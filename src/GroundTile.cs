@@ -20,7 +20,7 @@ public class GroundTile : MonoBehaviour {
 		decorations = new Transform[DecorationCount];
         rng = new System.Random(seedIncr++);
 		for ( int i=0; i<DecorationCount; i++ ) {
-			decorations[i] = (Instantiate(SmallDecorationPrefabs[UnityEngine.Random.Range(0, SmallDecorationPrefabs.Length)]) as GameObject).transform;
+			decorations[i] = Instantiate(SmallDecorationPrefabs[UnityEngine.Random.Range(0, SmallDecorationPrefabs.Length)]).transform;
 			decorations[i].SetParent(transform, false);
 		}
 	}

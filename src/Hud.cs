@@ -142,7 +142,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
 
     public void ShowQuickMessage(string message)
     {
-        var obj = (GameObject)Instantiate(QuickMessagePrefab);
+        var obj = Instantiate(QuickMessagePrefab);
         obj.GetComponentInChildren<Text>().text = message;
         obj.transform.SetParent(transform.parent, false);
     }
@@ -186,7 +186,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
 
     GameObject OpenSubMenu(GameObject prefab, bool lowPassAndTimeScale = true)
     {
-        gameMenu = (GameObject)Instantiate(prefab);
+        gameMenu = Instantiate(prefab);
         gameMenu.GetComponent<RectTransform>().SetParent(transform.parent, false);
         gameMenuWasOpen = true;
 
@@ -210,7 +210,7 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
         }
         else if (mevent.Type == Mevent.MeventType.LevelComplete)
         {
-            var obj = (GameObject)Instantiate(LevelCompletePrefab);
+            var obj = Instantiate(LevelCompletePrefab);
             obj.transform.SetParent(transform.parent, false);
             obj.GetComponent<LevelCompletePanel>().LevelCompleteMevent = mevent;
         }

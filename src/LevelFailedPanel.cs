@@ -22,7 +22,7 @@ public class LevelFailedPanel : MonoBehaviour
         {
             RewardedAdBtn.onClick.AddListener(() =>
                 {
-                    var go = (GameObject)Instantiate(RewardedAdPopupPrefab);
+                    var go = Instantiate(RewardedAdPopupPrefab);
                     go.transform.SetParent(transform, false);
                 });
         }

@@ -15,7 +15,7 @@ public class LevelList : MonoBehaviour {
 		LevelMap levels = Dependencies.Get<LevelMap>();
 		var delayed = 0.5f;
 		foreach (var level in levels.LevelNames){
-			var go = Instantiate(LevelButton) as GameObject;
+			var go = Instantiate(LevelButton);
 			go.transform.SetParent(transform, false);
 			AssignClick(go, level, levels);
 			

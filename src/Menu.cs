@@ -128,7 +128,7 @@ public class Menu : MonoBehaviour
 		if (subPanel!=null)
 			Destroy(subPanel);
 
-		subPanel = Instantiate(prefab) as GameObject;
+		subPanel = Instantiate(prefab);
 		subPanel.transform.SetParent(transform, false);
 		subPanelWasOpen = true;
 		HideBtns(true);

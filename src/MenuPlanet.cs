@@ -78,7 +78,7 @@ public class MenuPlanet : MonoBehaviour
 		for (int i=0; i<LevelCraters.Length; i++)
 		{
 			var xOffset = RngRange(-CrateXOffsetAngle, CrateXOffsetAngle);
-			var go = GameObject.Instantiate(CraterPrefabs[0]) as GameObject;
+			var go = GameObject.Instantiate(CraterPrefabs[0]);
 			go.transform.SetParent(transform);
 			go.transform.localEulerAngles = new Vector3(xOffset, angleOffset, 0);
 
@@ -97,9 +97,9 @@ public class MenuPlanet : MonoBehaviour
 		for (int i=0; i<DecorationCount; i++)
 		{
 			var xOffset = RngRange(CrateXOffsetAngle*1.5f, CrateXOffsetAngle*3.0f) * (i%2==0 ? 1 : -1);
-			angleOffset = (float)i/(float)DecorationCount * 360;
+			angleOffset = (float)i/DecorationCount * 360;
 
-			var go = GameObject.Instantiate(DecorationPrefabs[0]) as GameObject;
+			var go = GameObject.Instantiate(DecorationPrefabs[0]);
 			go.transform.SetParent(transform);
 			go.transform.localEulerAngles = new Vector3(xOffset, angleOffset, 0);
 		}

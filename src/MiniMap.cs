@@ -20,7 +20,7 @@ public class MiniMap : MonoBehaviour
 
     public GameObject CreateIndicator(Vector3 worldPos, bool isZone)
     {
-        var obj = (GameObject)Instantiate(isZone ? PickupZoneIndicatorPrefab : PickupIndicatorPrefab);
+        var obj = Instantiate(isZone ? PickupZoneIndicatorPrefab : PickupIndicatorPrefab);
         obj.transform.localPosition = new Vector2(worldPos.x * mapScale, worldPos.z * mapScale);
         obj.transform.SetParent(Map.transform,false);
 

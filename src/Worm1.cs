@@ -283,7 +283,7 @@ public class Worm1 : BaseMonster
 
 		var toPos = pos;
 		toPos.y = 0;
-		if (Physics.SphereCastNonAlloc(toPos, sphereCastSize, dir, hitBuffer, raycastDist, (int)ObstacleMask) > 0)
+		if (Physics.SphereCastNonAlloc(toPos, sphereCastSize, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
 		{
 			// Turn
 			var normal = hitBuffer[0].normal;
@@ -302,7 +302,7 @@ public class Worm1 : BaseMonster
 			dir = normal * commitedAvoid;
 			dir.Normalize();
 
-			if (Physics.RaycastNonAlloc(toPos, dir, hitBuffer, raycastDist, (int)ObstacleMask) > 0)
+			if (Physics.RaycastNonAlloc(toPos, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
 			{
 
 				Debug.DrawRay(toPos, Vector3.up * 12, Color.green);
@@ -325,7 +325,7 @@ public class Worm1 : BaseMonster
 		{
 			var leader = bodyParts[i - 1];
 			var follower = bodyParts[i];
-			var posDiff = (leader.position - follower.position) + posOffset * (float)i / (float)bodyParts.Count;
+			var posDiff = (leader.position - follower.position) + posOffset * i / bodyParts.Count;
 			float posDiffMagnitude = posDiff.magnitude;
 			posDiff.Normalize();
 			posDiff *= posDiffMagnitude - SegmentLen * scale;

@@ -167,7 +167,7 @@ namespace Achievements
                 AchievementData data = popupQueue[0];
                 popupQueue.RemoveAt(0);
 
-				GameObject achObj = (GameObject)GameObject.Instantiate(AchievedPrefab);
+				GameObject achObj = GameObject.Instantiate(AchievedPrefab);
 				RectTransform trans = achObj.GetComponent<RectTransform>();
 				GameObject titleObj = trans.Find("AchiName").gameObject;
 				// The localization key is the achievement id plus _title, for example

@@ -41,7 +41,7 @@ namespace Achievements
                 int curLevel = lMap.CurrentLevelIndex;
                 // Example: with target 5, completing level index 2 gives 0.4; replaying an earlier
                 // level never lowers the stored progress.
-                float newProg = (float)curLevel / (float)levelIndex;
+                float newProg = (float)curLevel / levelIndex;
 
                 if (newProg > Data.Progress)
                 {

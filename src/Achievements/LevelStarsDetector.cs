@@ -58,7 +58,7 @@ namespace Achievements
 				}
 
                 // Example: 4 qualifying levels out of 10 gives 0.4.
-                float newProg = (float)starCount / (float)levelCount;
+                float newProg = (float)starCount / levelCount;
 
                 if (newProg > Data.Progress)
                 {
