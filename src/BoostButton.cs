@@ -24,7 +24,6 @@ public class BoostButton : RechargeableButton
 
     void Update()
     {
-        float v = 1 - (player.TimeLeftUntilBoostRecharged / player.BoostRechargeTime);
-        Charge = v;
+        Charge = 1 - (player.TimeLeftUntilBoostRecharged / player.BoostRechargeTime);
     }
 }

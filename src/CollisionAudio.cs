@@ -109,8 +109,7 @@ public class CollisionAudio : MonoBehaviour
             float volume = 1.0f;
             if (ScaleVolume)
             {
-                float t = magnitude;
-                volume = Mathf.Clamp01((t - MagnitudeThreshold) / (MagnitudeMax - MagnitudeThreshold));
+                volume = Mathf.Clamp01((magnitude - MagnitudeThreshold) / (MagnitudeMax - MagnitudeThreshold));
             }
             volume *= VolumeMul;
 

@@ -22,7 +22,6 @@ public class DecoyButton : RechargeableButton
 
     void Update()
     {
-        float v = 1 - (player.TimeLeftUntilDecoyRecharged / player.DecoyRechargeTime);
-        Charge = v;
+        Charge = 1 - (player.TimeLeftUntilDecoyRecharged / player.DecoyRechargeTime);
     }
 }

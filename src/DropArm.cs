@@ -59,7 +59,7 @@ public class DropArm : DropShip
 			Cargo.isKinematic = false;
 			// Chasing resumes gradually as the camera's time scale eases from 0 to 1 over one
 			// second.
-			Tweener cameraChe = DOTween.To(() => chase.TimeScale, x => chase.TimeScale = x, 1f, 1f).SetEase(Ease.InCubic);
+			DOTween.To(() => chase.TimeScale, x => chase.TimeScale = x, 1f, 1f).SetEase(Ease.InCubic);
 			MeventDispatcher<Mevent>.Instance.DispatchMevent( new Mevent(Mevent.MeventType.PlayerDelivered) );
 
 			Tweener move2 = transform.DOMove( exitPos, AnimDurationOut ).SetEase(Ease.InSine);

@@ -81,10 +81,9 @@ public class DropShip: MonoBehaviour
 
         // Determine spawn & start positions
         Vector3 posHelper = Quaternion.AngleAxis(25, Vector3.up) * fwd;
-        Vector3 posHelper2 = Quaternion.AngleAxis(25, Vector3.up) * fwd;
 
         Vector3 spawnPos = targetPos - posHelper * 75;
-        Vector3 exitPos = targetPos + posHelper2 * 100;
+        Vector3 exitPos = targetPos + posHelper * 100;
 
         spawnPos += Vector3.up * 5;
         exitPos += Vector3.up * 5;

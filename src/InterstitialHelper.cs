@@ -42,8 +42,7 @@ public class InterstitialHelper : MonoBehaviour
 
     void InitAds()
     {
-        string gameId = null;
-        gameId = androidGameId;
+        string gameId = androidGameId;
 
         if (Advertisement.isSupported && !Advertisement.isInitialized)
         {
@@ -136,10 +135,7 @@ public class InterstitialHelper : MonoBehaviour
             }
         }
 
-        bool show = false;
-        show = Advertisement.IsReady();
-
-        if (show)
+        if (Advertisement.IsReady())
         {
             Dependencies.Get<SceneLoader>().ShowLoadingScreen();
             adPromise = new Deferred<ShowResult>();

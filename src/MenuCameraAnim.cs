@@ -120,7 +120,6 @@ public class MenuCameraAnim : MonoBehaviour
 	public void GotoCrater(MenuPlanet.LevelCrater crater, float duration)
 	{
 		var targetPos = crater.WorldPos;
-		var dir = (targetPos- Cam.transform.position).normalized;
 
 		var sphirDist = (targetPos- Cam.transform.position).magnitude*0.5f;
 

@@ -26,9 +26,7 @@ public class RechargeableButton : MonoBehaviour
     {
         set
         {
-            float val = value;
-
-            val = Mathf.Clamp01(val);
+            float val = Mathf.Clamp01(value);
             
             if(val > lastFill + 0.05f && val < lastFill - 0.05f)
             {

@@ -47,7 +47,7 @@ public class UndergroundWorm : BaseMonster
 
                 state = StateType.Attacking;
 
-                Tweener tween = WormRoot.transform.DOLocalMoveY(WormYFromTo.y, WormAnimDuration).SetEase(Ease.OutBack);
+                WormRoot.transform.DOLocalMoveY(WormYFromTo.y, WormAnimDuration).SetEase(Ease.OutBack);
             }
         }
 
@@ -116,7 +116,7 @@ public class UndergroundWorm : BaseMonster
         WormRoot.transform.localPosition = pos;
 
         ShadowRoot.transform.localScale = Vector3.one * 0.1f;
-        var tween = ShadowRoot.transform.DOScale(Vector3.one, 1f).SetEase(Ease.Linear);
+        ShadowRoot.transform.DOScale(Vector3.one, 1f).SetEase(Ease.Linear);
 
         return true;
     }

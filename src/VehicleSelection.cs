@@ -128,9 +128,7 @@ public class VehicleSelection : MonoBehaviour
 
                 if (touch.Phase == TouchPhase.Moved || touch.Phase == TouchPhase.Stationary)
                 {
-                    float vel = angle - lastAngle;
-                    angularVelocity = vel;
-                    angularVelocity = Mathf.Clamp(angularVelocity, -AngularVelocityLimits, AngularVelocityLimits);
+                    angularVelocity = Mathf.Clamp(angle - lastAngle, -AngularVelocityLimits, AngularVelocityLimits);
                 }
 
                 lastAngle = angle;

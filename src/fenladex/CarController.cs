@@ -157,21 +157,18 @@ namespace fenladex
 
 						float thrustTorqueFinal = thrustTorque * TorqueMul;
 						col.motorTorque = thrustTorqueFinal;
-						float tempTorque = thrustTorqueFinal;
 
 						float torqueAmount = Mathf.InverseLerp(MaxWheelRPM.x, MaxWheelRPM.y, col.rpm);
-						col.motorTorque = Mathf.Lerp(tempTorque, 0, torqueAmount); // Apply lerped torque.
+						col.motorTorque = Mathf.Lerp(thrustTorqueFinal, 0, torqueAmount); // Apply lerped torque.
 					}
 					break;
 				case CarDriveType.FrontWheelDrive:
 					thrustTorque = accel * engineTorque;
-					float thrustTorqueFinal2 = thrustTorque * TorqueMul;
-					WheelColliders[1].motorTorque = WheelColliders[0].motorTorque = thrustTorqueFinal2;
+					WheelColliders[1].motorTorque = WheelColliders[0].motorTorque = thrustTorque * TorqueMul;
 					break;
 				case CarDriveType.RearWheelDrive:
 					thrustTorque = accel * engineTorque;
-					float thrustTorqueFinal3 = thrustTorque * TorqueMul;
-					WheelColliders[2].motorTorque = WheelColliders[3].motorTorque = thrustTorqueFinal3;
+					WheelColliders[2].motorTorque = WheelColliders[3].motorTorque = thrustTorque * TorqueMul;
 					break;
 			}
 
