@@ -31,8 +31,8 @@ public class AchievementsPanel : MonoBehaviour {
 		const float TAB2_OFFSET = EntryWidth*1.5f;
 		const int CELL_COUNT = 4;
 
-		float height = -TAB1_OFFSET;
-		float width = TAB2_OFFSET;
+		float entryX = -TAB1_OFFSET;
+		float entryY = TAB2_OFFSET;
 		int tabIdx = 0;
 		for ( int i=0; i<achievementsToDisplay.Length; i++ ) {
 			var achievementId = achievementsToDisplay[i];
@@ -50,7 +50,7 @@ public class AchievementsPanel : MonoBehaviour {
 			var go = Instantiate(EntryPrefab);
 			var rt = go.GetComponent<RectTransform>();
 			rt.SetParent(EntriesContainer, false);
-			rt.anchoredPosition = new Vector3(height, width);
+			rt.anchoredPosition = new Vector3(entryX, entryY);
 			
 			rt.Find("Title").GetComponent<Text>().text = Localization.Get(entry.TextKey + "_title");
 			rt.Find("Description").GetComponent<Text>().text = Localization.Get(entry.TextKey + "_descr");
@@ -71,11 +71,11 @@ public class AchievementsPanel : MonoBehaviour {
 			scaleInOut.DelayOut = i*0.05f;
 			scaleInOut.StartAnim();
 
-			width -= EntryWidth;
+			entryY -= EntryWidth;
 			if ( (i+1) % CELL_COUNT == 0 ) {
 				tabIdx++;
-				height += TAB1_OFFSET*2;
-				width = TAB2_OFFSET;
+				entryX += TAB1_OFFSET*2;
+				entryY = TAB2_OFFSET;
 			}
 		}
 	}

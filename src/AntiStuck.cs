@@ -109,10 +109,10 @@ public class AntiStuck : MonoBehaviour
 
 		// never completely upside down
 
-		float angle = trans.up.y;
+		float upY = trans.up.y;
 
 		// trans.up.y is 1 when upright, 0 on the side and negative when upside down.
-		if (angle < 0.35f && player.WheelsGroundedCount < 2)
+		if (upY < 0.35f && player.WheelsGroundedCount < 2)
 		{
 			Vector3 av = body.angularVelocity;
 			Vector2 av2d = new Vector2(av.x, av.z);
@@ -122,7 +122,7 @@ public class AntiStuck : MonoBehaviour
 			if (av2d.magnitude < CorrectionAngularThreshold)
 			{
 				// For example, up.y 0.05 uses the stronger y force, while 0.2 uses x.
-				float force = angle < 0.1 ? CorrectionForces.y : CorrectionForces.x;
+				float force = upY < 0.1 ? CorrectionForces.y : CorrectionForces.x;
 				// Equal and opposite impulses one unit above and below the centre cancel in linear
 				// velocity and leave a pure turn of trans.up toward world up.
 				body.AddForceAtPosition( Vector3.up * force, trans.position + trans.up, ForceMode.VelocityChange);

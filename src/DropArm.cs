@@ -37,14 +37,14 @@ public class DropArm : DropShip
 		// The arm approaches at 25 degrees off the spawn's facing. For a spawn facing +Z that
 		// direction is about (0.42, 0, 0.91), so the arm starts near spawn + (-31.7, 5, -68.0) and
 		// leaves farther out along the same line.
-		Vector3 v3a = Quaternion.AngleAxis(25f, Vector3.up) * originCargoForward;
-		Vector3 v3b = originCargoPos - v3a * 75f;
-		Vector3 exitPos = originCargoPos - v3a * 100f;
+		Vector3 approachDir = Quaternion.AngleAxis(25f, Vector3.up) * originCargoForward;
+		Vector3 startPos = originCargoPos - approachDir * 75f;
+		Vector3 exitPos = originCargoPos - approachDir * 100f;
 
-		v3b += Vector3.up * 5f;
+		startPos += Vector3.up * 5f;
 		exitPos += Vector3.up * 5f;
 
-		transform.position = v3b;
+		transform.position = startPos;
 		transform.localRotation = Quaternion.Euler(0f, originCargoPosRot.y, 0f);
 		
 		// A paused or slowed game holds the arm at its start. The coroutine ends right after the
@@ -84,10 +84,10 @@ public class DropArm : DropShip
 		originCargoForward = originCargoForward.normalized * 70f;
 		// The start point and exitPos are the same spot, 70 units behind the cargo horizontally
 		// and 20 up. For cargo at the origin facing +Z, that is (0, 20, -70).
-		Vector3 v3a = originCargoPos + new Vector3(-originCargoForward.x, 20f, -originCargoForward.z);
+		Vector3 startPos = originCargoPos + new Vector3(-originCargoForward.x, 20f, -originCargoForward.z);
 		Vector3 exitPos = originCargoPos + new Vector3(-originCargoForward.x, 20f, -originCargoForward.z);
 
-		transform.position = v3a;
+		transform.position = startPos;
 		// The arm keeps a fixed 20 degree pitch and -20 roll, with yaw 30 degrees less than the
 		// cargo's.
 		transform.rotation = Quaternion.Euler( 20f, originCargoPosRot.y - 30f, -20f);

@@ -80,10 +80,10 @@ public class DropShip: MonoBehaviour
         camTween.SetEase(Ease.InOutQuint);
 
         // Determine spawn & start positions
-        Vector3 posHelper = Quaternion.AngleAxis(25, Vector3.up) * fwd;
+        Vector3 approachDir = Quaternion.AngleAxis(25, Vector3.up) * fwd;
 
-        Vector3 spawnPos = targetPos - posHelper * 75;
-        Vector3 exitPos = targetPos + posHelper * 100;
+        Vector3 spawnPos = targetPos - approachDir * 75;
+        Vector3 exitPos = targetPos + approachDir * 100;
 
         spawnPos += Vector3.up * 5;
         exitPos += Vector3.up * 5;

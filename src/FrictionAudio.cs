@@ -51,14 +51,14 @@ public class FrictionAudio : MonoBehaviour
             FrictionSource.Stop();
         }
 
-        float ForwardSlip = 0;
+        float totalSlip = 0;
         for (int i = 0; i < wheels.Length; i++)
         {
             if(wheels[i].IsSoftGround)
-                ForwardSlip += wheels[i].ForwardSlip + wheels[i].SidewaysSlip;
+                totalSlip += wheels[i].ForwardSlip + wheels[i].SidewaysSlip;
         }
 
-        FrictionVolume = ForwardSlip * FrictionVolumeMul + FrictionVolumeAdd;
+        FrictionVolume = totalSlip * FrictionVolumeMul + FrictionVolumeAdd;
 
         float volume = Mathf.Clamp(FrictionVolume, 0.0f, MaxVolume);
         volume *= Time.timeScale;

@@ -16,22 +16,22 @@ public class GhostStorage
 
     public static List<RecordedPath> GetPaths(string levelId)
     {
-        var allLatestPaths = Directory.GetFiles(Application.persistentDataPath);
+        var files = Directory.GetFiles(Application.persistentDataPath);
         var localPaths = new List<RecordedPath>();
 
         string pattern = prefix + levelId + ".";
 
-        foreach (var path in allLatestPaths)
+        foreach (var path in files)
         {
             string fileName = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
 
             if (fileName.StartsWith(pattern))
             {
                 var jsonString = File.ReadAllText(path);
-                var path2 = JsonMapper.ToObject<RecordedPath>(jsonString);
-                path2.FileName = path;
+                var recordedPath = JsonMapper.ToObject<RecordedPath>(jsonString);
+                recordedPath.FileName = path;
 
-                localPaths.Add(path2);
+                localPaths.Add(recordedPath);
             }
         }
 
@@ -48,7 +48,7 @@ public class GhostStorage
 
     public static void SavePath(RecordedPath newPath, string levelId, bool yesImCallingThisAfterGetPathsForThisLevel)
     {
-        float time0 = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
             
         if(latestsPaths.Count >= maxPaths)
         {
@@ -78,11 +78,11 @@ public class GhostStorage
         }
 
         string id = UnixTimeNow().ToString("X");
-        string path1 = Application.persistentDataPath + Path.DirectorySeparatorChar + prefix + levelId + "." + id + ".json";
+        string filePath = Application.persistentDataPath + Path.DirectorySeparatorChar + prefix + levelId + "." + id + ".json";
 
         string jsonString = JsonMapper.ToJson(newPath);
-        File.WriteAllText(path1, jsonString);
+        File.WriteAllText(filePath, jsonString);
             
-        Debug.Log("Saved path, time: " + (Time.realtimeSinceStartup - time0));
+        Debug.Log("Saved path, time: " + (Time.realtimeSinceStartup - startTime));
     }
 }

@@ -86,12 +86,12 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
             
             if (HealthIcons.Length > 0)
             {
-                int ico = Mathf.RoundToInt(healthPercentage * 4);
+                int litIconCount = Mathf.RoundToInt(healthPercentage * 4);
                 var color = HealthColors.Evaluate(healthPercentage);
                 for (int i = 0; i < HealthIcons.Length; i++)
                 { 
-                    HealthIcons[i].enabled = i < ico;
-                    if(i < ico)
+                    HealthIcons[i].enabled = i < litIconCount;
+                    if(i < litIconCount)
                         HealthIcons[i].color = color;
                 }
             }
@@ -175,12 +175,12 @@ public class Hud : MonoBehaviour, IMeventListener<Mevent>
         }
     }
 
-    void ShowHideables(bool b)
+    void ShowHideables(bool show)
     { 
         foreach (var hideable in HideOnMenu)
         {
             if(hideable.activeSelf)
-                hideable.GetComponent<Anim>().StartAnim(b ? Anim.InOut.In : Anim.InOut.Out);
+                hideable.GetComponent<Anim>().StartAnim(show ? Anim.InOut.In : Anim.InOut.Out);
         }
     }
 

@@ -117,14 +117,14 @@ public class MenuCameraAnim : MonoBehaviour
 			Duration*durationScale).SetEase(Ease.InOutCubic);
 	}
 
-	public void GotoCrater(MenuPlanet.LevelCrater crater, float duration)
+	public void GotoCrater(MenuPlanet.LevelCrater crater, float approachFraction)
 	{
 		var targetPos = crater.WorldPos;
 
-		var sphirDist = (targetPos- Cam.transform.position).magnitude*0.5f;
+		var heightAboveTarget = (targetPos- Cam.transform.position).magnitude*0.5f;
 
-		var sphir = targetPos + Cam.transform.up*sphirDist;
-		var camPos = Vector3.Lerp(Cam.transform.position, sphir, duration);
+		var aboveTarget = targetPos + Cam.transform.up*heightAboveTarget;
+		var camPos = Vector3.Lerp(Cam.transform.position, aboveTarget, approachFraction);
 
 		Cam.transform.DOMove(camPos, CraterDuration);
 		CamTarget.DOMove(targetPos, CraterDuration);

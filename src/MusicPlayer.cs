@@ -32,7 +32,7 @@ public class MusicPlayer : MonoBehaviour, IMeventListener<Mevent>
     AudioLowPassFilter lowPassFilter;
 
     Player player;
-    MonsterManager monsters;
+    MonsterManager monsterMan;
     PickupManager pickupMan;
 
     float lastVolume;
@@ -114,22 +114,22 @@ public class MusicPlayer : MonoBehaviour, IMeventListener<Mevent>
         {
             if (player != null)
             {
-                float minDist = float.MaxValue;
-                var monsters = this.monsters.Monsters;
+                float minSqrDist = float.MaxValue;
+                var monsters = monsterMan.Monsters;
 
                 var playerPos = player.transform.position;
 
                 for (int i = 0; i < monsters.Count; i++)
                 {
                     var m = monsters[i];
-                    float dist = (playerPos - m.transform.position).sqrMagnitude;
-                    if (dist < minDist)
+                    float sqrDist = (playerPos - m.transform.position).sqrMagnitude;
+                    if (sqrDist < minSqrDist)
                     {
-                        minDist = dist;
+                        minSqrDist = sqrDist;
                     }
                 }
 
-                float volume = GameVolume - Mathf.Sqrt(minDist) / DistThreshold;
+                float volume = GameVolume - Mathf.Sqrt(minSqrDist) / DistThreshold;
 
                 // Never calm if health is low
                 float playerHealthP = player.CurrentHealth / player.MaxHealth;
@@ -175,7 +175,7 @@ public class MusicPlayer : MonoBehaviour, IMeventListener<Mevent>
         if (type == Mevent.MeventType.PlayerDelivered || type == Mevent.MeventType.PlayerRevived)
         {
             player = Dependencies.Get<Player>();
-            monsters = Dependencies.Get<MonsterManager>();
+            monsterMan = Dependencies.Get<MonsterManager>();
             pickupMan = Dependencies.Get<PickupManager>();
             lastVolume = 0;
 
@@ -184,7 +184,7 @@ public class MusicPlayer : MonoBehaviour, IMeventListener<Mevent>
         else if (type == Mevent.MeventType.PickupZoneActivated || type == Mevent.MeventType.PlayerKilled)
         {
             player = null;
-            monsters = null;
+            monsterMan = null;
             pickupMan = null;
         }
     }

@@ -76,9 +76,9 @@ public class Player : MonoBehaviour, IHurtable
 	CarController car;
 
 	/// <summary>
-	/// Time left before the health can be recharged.
+	/// Time since the health was last recharged.
 	/// </summary>
-	float healthRechargeTime;
+	float timeSinceHealthRecharge;
 
 	/// <summary>
 	/// How many wheels are on the ground right now.
@@ -205,13 +205,13 @@ public class Player : MonoBehaviour, IHurtable
 		}
 		else if (UseHealthRecharge)
 		{
-			healthRechargeTime += Time.deltaTime;
+			timeSinceHealthRecharge += Time.deltaTime;
 			// Example: with 95 of 100 health and a recharge of 10, health is clamped to 100. The
 			// timer keeps running at full health.
-			if (healthRechargeTime > HealthRechargeInterval)
+			if (timeSinceHealthRecharge > HealthRechargeInterval)
 			{
 				currentHealth = Mathf.Clamp(currentHealth + HealthRecharge, 0f, MaxHealth);
-				healthRechargeTime = 0;
+				timeSinceHealthRecharge = 0;
 
 				if (OnHealthUpdate != null)
 					OnHealthUpdate(currentHealth, false);

@@ -84,24 +84,24 @@ public partial class PointsOfInterestIndicators : MonoBehaviour, IMeventListener
 
 		for(int i = pickups.Count - 1; i >= 0; i--)
 		{
-            var pos = pickups[i];
+            var data = pickups[i];
 
-            if (pos.Trans == null) 
+            if (data.Trans == null) 
             {
-                if(pos.DirectionIndicator != null) Destroy(pos.DirectionIndicator.gameObject);
-                if(pos.MiniMapIndicator != null) Destroy(pos.MiniMapIndicator);
+                if(data.DirectionIndicator != null) Destroy(data.DirectionIndicator.gameObject);
+                if(data.MiniMapIndicator != null) Destroy(data.MiniMapIndicator);
 
                 pickups.RemoveAt(i);
 
                 continue;
             }
 
-			PositionIndicator(pos.Trans, pos.DirectionIndicator, playerPos);
+			PositionIndicator(data.Trans, data.DirectionIndicator, playerPos);
 
             if(blinkTime < 0) 
             {
-                pos.DirectionIndicator.localScale = Vector3.one * 1.5f;
-                pos.DirectionIndicator.DOScale(Vector3.one, BlinkDuration).SetEase(Ease.OutSine);
+                data.DirectionIndicator.localScale = Vector3.one * 1.5f;
+                data.DirectionIndicator.DOScale(Vector3.one, BlinkDuration).SetEase(Ease.OutSine);
             }
         }
 

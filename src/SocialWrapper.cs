@@ -80,7 +80,7 @@ public class SocialWrapper : MonoBehaviour
 		this.AchievementProgress(achievementId, 1f);
 	}
 
-	public void AchievementProgress(string achievementId, float progressPercent)
+	public void AchievementProgress(string achievementId, float progress)
 	{
 		playAchiIds.TryGetValue(achievementId, out achievementId);
 		// Exceptions from the social call are logged, not rethrown, so achievement logic keeps
@@ -88,7 +88,7 @@ public class SocialWrapper : MonoBehaviour
 		try
 		{
 			// Example: progress 0.4 is sent as 40, and completion (1) as 100.
-			double percentage = progressPercent * 100;
+			double percentage = progress * 100;
 
 			if (Social.localUser.authenticated)
 			{

@@ -11,7 +11,7 @@ using GooglePlayGames.BasicApi;
 public class TestRobotDetect : MonoBehaviour {
 
 	bool clicked;
-	fenladex.input.TouchInputV2 touch;
+	fenladex.input.TouchInputV2 touchInput;
 
 	public static bool IsRobot { get; private set;}
 
@@ -28,7 +28,7 @@ public class TestRobotDetect : MonoBehaviour {
 			yield break;
 		}
 
-		touch = Dependencies.Get<fenladex.input.TouchInputV2>();
+		touchInput = Dependencies.Get<fenladex.input.TouchInputV2>();
 
 		hasRun = true;
 		clicked = false;
@@ -57,7 +57,7 @@ public class TestRobotDetect : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (touch.TouchCount > 0)
+		if (touchInput.TouchCount > 0)
 		{
 			clicked=true;
 			this.gameObject.SetActive(false);

@@ -281,9 +281,9 @@ public class Worm1 : BaseMonster
 			}
 		}
 
-		var toPos = pos;
-		toPos.y = 0;
-		if (Physics.SphereCastNonAlloc(toPos, sphereCastSize, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
+		var castOrigin = pos;
+		castOrigin.y = 0;
+		if (Physics.SphereCastNonAlloc(castOrigin, sphereCastSize, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
 		{
 			// Turn
 			var normal = hitBuffer[0].normal;
@@ -302,10 +302,10 @@ public class Worm1 : BaseMonster
 			dir = normal * commitedAvoid;
 			dir.Normalize();
 
-			if (Physics.RaycastNonAlloc(toPos, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
+			if (Physics.RaycastNonAlloc(castOrigin, dir, hitBuffer, raycastDist, ObstacleMask) > 0)
 			{
 
-				Debug.DrawRay(toPos, Vector3.up * 12, Color.green);
+				Debug.DrawRay(castOrigin, Vector3.up * 12, Color.green);
 				Dive();
 			}
 			return true;
@@ -353,12 +353,12 @@ public class Worm1 : BaseMonster
 			angleRand = -angleRand;
 		}
 
-		var toPlayerDir = targetTrans.forward;
-		toPlayerDir.y = 0;
-		toPlayerDir.Normalize();
-		toPlayerDir = Quaternion.AngleAxis(angleRand, Vector3.up) * toPlayerDir;
+		var spawnDir = targetTrans.forward;
+		spawnDir.y = 0;
+		spawnDir.Normalize();
+		spawnDir = Quaternion.AngleAxis(angleRand, Vector3.up) * spawnDir;
 
-		var spawnPosition = targetTrans.position + toPlayerDir * OutOfViewDist;
+		var spawnPosition = targetTrans.position + spawnDir * OutOfViewDist;
 		spawnPosition.y = 0;
 
 		if (spawnPosition.magnitude > SpawnRadius)

@@ -44,7 +44,7 @@ namespace Achievements
 
 				// count all completed levels
 				int completes = persist.LevelCompleteCount;
-				int starCount = 0;
+				int qualifyingLevels = 0;
 				// Only indices below Persistent.LevelCompleteCount are checked, so later levels
 				// add nothing even if they have saved results.
 				for (int levelIndex = 0; levelIndex < completes; levelIndex++)
@@ -53,12 +53,12 @@ namespace Achievements
 					LevelResult result = data.GetResult(name);
 					if (result != null && result.StarCount >= starReq)
 					{
-						starCount++;
+						qualifyingLevels++;
 					}
 				}
 
                 // Example: 4 qualifying levels out of 10 gives 0.4.
-                float newProg = (float)starCount / levelCount;
+                float newProg = (float)qualifyingLevels / levelCount;
 
                 if (newProg > Data.Progress)
                 {
@@ -66,7 +66,7 @@ namespace Achievements
                     ReportProgress();
                 }
 
-                if (starCount >= levelCount)
+                if (qualifyingLevels >= levelCount)
                 {
                     Trigger();
                 }

@@ -113,13 +113,13 @@ namespace fenladex
 			CapSpeed();
 
 			// wheel visuals
-			float rpmToHzMul = 6f * Time.deltaTime;
+			float rpmToDegreesThisFrame = 6f * Time.deltaTime;
 			for (int i = 0; i < WheelColliders.Length; ++i)
 			{
 				Quaternion quat;
 				Vector3 position;
 				WheelColliders[i].GetWorldPose(out position, out quat);
-				WheelMeshes[i].Rotate(WheelColliders[i].rpm * rpmToHzMul, 0f, 0f, Space.Self);
+				WheelMeshes[i].Rotate(WheelColliders[i].rpm * rpmToDegreesThisFrame, 0f, 0f, Space.Self);
 				WheelContainers[i].position = position;
 			}
 		}

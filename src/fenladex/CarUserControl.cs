@@ -17,7 +17,7 @@ namespace fenladex
 		private float steerLeft;
 		private float steerRight;
 
-		private input.TouchInputV2 touch;
+		private input.TouchInputV2 touchInput;
 		private AntiStuck antiStuck;
 		private GameSettings settings;
 		private Player player;
@@ -30,15 +30,15 @@ namespace fenladex
 
 			car = GetComponent<CarController>();
 			player = GetComponent<Player>();
-			touch = Dependencies.Get<input.TouchInputV2>();
+			touchInput = Dependencies.Get<input.TouchInputV2>();
 			antiStuck = GetComponent<AntiStuck>();
 			settings = Dependencies.Get<Persistent>().SavedData.Settings;
 		}
 
 		private void Update()
 		{
-			bool ls = false;
-			bool rs = false;
+			bool leftTouched = false;
+			bool rightTouched = false;
 
 			float sideRampUpSpeed = 1;
 			if (settings.SteeringSmooth == 1)
@@ -50,9 +50,9 @@ namespace fenladex
 				sideRampUpSpeed = Time.deltaTime * 2f;
 			}
 
-			for (int i = 0; i < touch.TouchCount; i++)
+			for (int i = 0; i < touchInput.TouchCount; i++)
 			{
-				var touchpoint = touch.GetTouch(i);
+				var touchpoint = touchInput.GetTouch(i);
 				if (touchpoint.IsOverGui)
 				{
 					continue;
@@ -62,17 +62,17 @@ namespace fenladex
 				if (x < Screen.width * ScreenSideThreshold)
 				{
 					steerLeft += sideRampUpSpeed;
-					ls = true;
+					leftTouched = true;
 				}
 				if (x > Screen.width * (1f - ScreenSideThreshold))
 				{
 					steerRight += sideRampUpSpeed;
-					rs = true;
+					rightTouched = true;
 				}
 			}
 
-			if (!rs) { steerRight = 0; }
-			if (!ls) { steerLeft = 0; }
+			if (!rightTouched) { steerRight = 0; }
+			if (!leftTouched) { steerLeft = 0; }
 
 		}
 

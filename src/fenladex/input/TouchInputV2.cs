@@ -69,14 +69,14 @@ namespace fenladex.input
         int GetStationaryTapCount(UnityEngine.Vector2 tapPos) {
             int count = 1;
             var prevTapTime = UnityEngine.Time.time;
-            var deTapStamp = prevTapTime;
+            var now = prevTapTime;
 
             for ( int i = lastTaps.Count - 1; i >= 0; i-- ) {
                 var lt = lastTaps[i];
                 if ( ( lt.Pos - tapPos ).sqrMagnitude < tapLimit * tapLimit && prevTapTime - lt.Time < StationaryTapTime ) {
                     count++;
                     prevTapTime = lt.Time;
-                } else if ( deTapStamp - lt.Time > 2 ) {
+                } else if ( now - lt.Time > 2 ) {
                     lastTaps.RemoveAt(i);
                 }
             }
@@ -173,13 +173,13 @@ namespace fenladex.input
 
                 lastMousePos = tp.Position;
                 if ( rotating ) {
-                    var tp2 = new TouchPoint();
+                    var mirroredTp = new TouchPoint();
                     UnityEngine.Vector2 center = new UnityEngine.Vector2(UnityEngine.Screen.width/2f, UnityEngine.Screen.height/2f);
-                    tp2.Position = -(tp.Position - center) + center;
-                    tp2.FingerId = tp.FingerId+1;
-                    tp2.Phase = tp.Phase;
-                    tp2.IsOverGui = tp.IsOverGui;
-                    touches[1] = tp2;
+                    mirroredTp.Position = -(tp.Position - center) + center;
+                    mirroredTp.FingerId = tp.FingerId+1;
+                    mirroredTp.Phase = tp.Phase;
+                    mirroredTp.IsOverGui = tp.IsOverGui;
+                    touches[1] = mirroredTp;
                 }
                 touches[0] = tp;
             } else {
