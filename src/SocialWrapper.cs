@@ -4,7 +4,8 @@
  * attempt failed; the sign-in result is saved only when it changes. Progress is scaled to percent
  * and sent only while signed in.
  */
-using System;using System.Collections;
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
