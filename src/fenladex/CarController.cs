@@ -156,7 +156,6 @@ namespace fenladex
 						var col = WheelColliders[i];
 
 						float thrustTorqueFinal = thrustTorque * TorqueMul;
-						col.motorTorque = thrustTorqueFinal;
 
 						float torqueAmount = Mathf.InverseLerp(MaxWheelRPM.x, MaxWheelRPM.y, col.rpm);
 						col.motorTorque = Mathf.Lerp(thrustTorqueFinal, 0, torqueAmount); // Apply lerped torque.
